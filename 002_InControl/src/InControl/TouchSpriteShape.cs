@@ -1,0 +1,13 @@
+namespace InControl
+{
+	// @cond nodoc
+	public enum TouchSpriteShape
+	{
+		/// <summary>
+		/// Outline used to draw a touch sprite.
+		/// </summary>
+		Oval,
+		Rectangle
+	}
+	// @endcond
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum MenuState
+{
+	Closed,
+	Open,
+	/// <summary>
+	/// Opening marks the transition before Open.
+	/// </summary>
+	Opening
+};

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Motion state of a player.
+/// </summary>
+public enum PlayerState
+{
+	idle,
+	walking,
+	jumping
+};
