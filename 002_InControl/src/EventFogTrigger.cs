@@ -1,5 +1,6 @@
 using UnityEngine;
 using Syrinex;
+using Dialoger = Syrinex.Dialoger;
 
 /// <summary>
 /// Fog cutscene: the camera is fixed, the metronome is asked to stop, and the rest of the scene

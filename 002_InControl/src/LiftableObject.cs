@@ -188,7 +188,7 @@ public class LiftableObject : MonoBehaviour
                 // volume 0.5 and pitch 0.6.
                 if (collision.relativeVelocity.y > 5)
                 {
-                    float volume = Mathf.Clamp(Syrinex.Converter.Remap(collision.relativeVelocity.y, 25, 10, 1.0F, 0.5F), 0.0F, 1.0F);
+                    float volume = Mathf.Clamp(Syrinex.Converter.Remap(collision.relativeVelocity.y, 10, 25, 1.0F, 0.5F), 0.0F, 1.0F);
                     float pitch = Mathf.Clamp(Syrinex.Converter.Remap(collision.relativeVelocity.y, 10, 25, 1.0F, 0.6F), 0.0F, 2.0F);
                     this.soundHit.volume = volume;
                     this.soundHit.pitch = pitch;

@@ -160,6 +160,7 @@ public class PlayerAbstract : MonoBehaviour {
             // Cleared after one use so a single press gives one impulse.
             jump = false;
         }
+        AnimatedControls(); // the scripted SetWalk moves, last so their Running state stands
 	}
     /// <summary>
     /// Scripted movement driven by the SetWalk flags; each flag is consumed in the call that reads

@@ -86,7 +86,7 @@ namespace Syrinex.Dialoger {
 		public void SetDialogPos(DialogPos pos)
 		{
 			dialogPos = pos;
-			if(pos == DialogPos.Top)
+			if(pos == DialogPos.Top || pos == DialogPos.HoverTop)
 			{
 				relativePos = target.transform.position + (Vector3.up * distance);
 			}

@@ -48,7 +48,7 @@ namespace Syrinex.Dialoger
 				// Facing only updates while the camera is farther than cameraDistance (3 by
 				// default). Closer than that, the window keeps its last rotation.
 				if((transform.position - Camera.main.transform.position).magnitude>cameraDistance){
-					if(rotation == DialogRotation.AllAxes){
+					if(rotation == DialogRotation.LookAtCamera){
 						transform.rotation = Quaternion.LookRotation (transform.position - Camera.main.transform.position);
 					}
 					if(rotation == DialogRotation.YOnly){

@@ -4,7 +4,7 @@ namespace Syrinex.Dialoger {
   /// Where a dialog bubble sits relative to its speaker.
   /// </summary>
   public enum DialogPos {
-    Top, Left, Right, LeftCorner, RightCorner
+    Top, Left, Right, LeftCorner, RightCorner, HoverTop
   }
 
 }
