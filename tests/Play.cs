@@ -53,7 +53,7 @@ static class Play
 	public static void Hold(string key, float seconds)
 	{
 		Input.SetKey(key, true);
-		Host.Run(seconds);
+		Until(() => false, seconds);
 		Input.SetKey(key, false);
 		Host.Step();
 	}

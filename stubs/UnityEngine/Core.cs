@@ -175,7 +175,10 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject go;
+		internal bool awoken;
 
+		/// <summary>Called when the component's object first stands active in the scene (Unity's playOnAwake).</summary>
+		internal virtual void OnAwake() { }
 		/// <summary>Called right after the component is added or copied, before Awake.</summary>
 		internal virtual void OnAdded() { }
 		/// <summary>Called on a copy made by Instantiate, to unshare what must not be shared.</summary>
@@ -237,7 +240,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started;
+		internal bool started;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -545,9 +548,10 @@ namespace UnityEngine
 		/// <summary>Awake and OnEnable, now or, while a scene is being built or on a prefab, later.</summary>
 		internal static void WakeComponent(Component c)
 		{
+			if (c.awoken || building || c.go.prefab || !c.go.activeInHierarchy || !Objects.Contains(c.go)) return;
+			c.awoken = true;
 			var mb = c as MonoBehaviour;
-			if (mb == null || mb.awoken || building || c.go.prefab || !c.go.activeInHierarchy || !Objects.Contains(c.go)) return;
-			mb.awoken = true;
+			if (mb == null) { c.OnAwake(); return; }
 			Call(mb, "Awake");
 			if (mb.enabled && !mb.destroyed) Call(mb, "OnEnable");
 		}
@@ -687,7 +691,8 @@ namespace UnityEngine
 					f.SetValue(dst, v);
 				}
 			}
-			if (dst is MonoBehaviour mb) { mb.awoken = false; mb.started = false; }
+			dst.awoken = false;
+			if (dst is MonoBehaviour mb) mb.started = false;
 		}
 
 		static void DestroyNow(Object obj)

@@ -424,6 +424,13 @@ namespace UnityEngine
             _time = 0;
         }
 
+        // Unity starts a playOnAwake source when its object first stands active in the scene.
+        internal override void OnAwake()
+        {
+            if (playOnAwake && clip != null && enabled)
+                Play();
+        }
+
         float ClipLength
         {
             get { return clip != null ? clip.length : 0f; }
