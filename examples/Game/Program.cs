@@ -90,9 +90,6 @@ static class Program
 					pad.Set(w[1], Number(w[2]));
 					break;
 				case "quit": return false;
-				case "near": { var b = GameObject.Find(w[1]).collider.bounds; var objs = (System.Collections.Generic.List<GameObject>)typeof(GameObject).Assembly.GetType("UnityEngine.World").GetField("Objects", System.Reflection.BindingFlags.Static|System.Reflection.BindingFlags.NonPublic).GetValue(null);
-					foreach (var g in objs.ToArray()) { var c = g.collider; if (c == null || !g.activeInHierarchy || !c.enabled) continue; var o = c.bounds; if (o.min.x < b.max.x + 0.05f && o.max.x > b.min.x - 0.05f && o.min.y < b.max.y + 0.05f && o.max.y > b.min.y - 0.05f && o.min.z < b.max.z + 0.05f && o.max.z > b.min.z - 0.05f) Host.Print("NEAR " + g.name + " trig=" + c.isTrigger + " " + o.center + " " + o.size + " parent=" + (g.transform.parent == null ? "-" : g.transform.parent.name)); } } break;
-				case "where": foreach (string n in w[1..]) { var g = GameObject.Find(n); Host.Print("DBG " + n + " " + (g == null ? "-" : g.transform.position + " " + g.transform.eulerAngles + " v=" + (g.rigidbody != null ? g.rigidbody.velocity.ToString() : ""))); } break;
 				default: Host.Print("unknown command: " + line); break;
 			}
 		}

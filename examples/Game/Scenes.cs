@@ -135,8 +135,7 @@ public static class Scenes
 
 		// Player1, her violin (the music radius) and the arrow
 		GameObject p1 = Box("Player1", null, new Vector3(74.13f, 37.05f, -15.69f), Vector3.one, null, null);
-		Rigidbody body1 = p1.AddComponent<Rigidbody>();
-		body1.constraints = RigidbodyConstraints.FreezeRotation;
+		p1.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
 		Player1 player1 = p1.AddComponent<Player1>();
 		Speeds(player1, p1.AddComponent<Animator>());
 		player1.moveToStartPos = true;
@@ -229,15 +228,15 @@ public static class Scenes
 		footPrints.lightMarker = markers[2];
 		footPrints.nextLightMarker = markers[3];
 
+		// two liftable barrels beside the way to the gate
+		for (int i = 0; i < 2; i++)
+			Liftable(Ground("barrel" + (i + 1), env, 77, 78.5f, 24 + 3 * i, 25.5f + 3 * i, High, High + 1.5f, "Untagged"), 6, smoke);
+
 		// 4. the gate in the wall: liftable, below local y 47.9 (its frame stands 10 up)
 		EventAtTheGate atTheGate = Zone<EventAtTheGate>("eventAtTheGate", env, 66, 82, 31, 37, High, High + 4);
 		GameObject gateFrame = Obj("gateFrame", env, new Vector3(0, 10, 0));
 		GameObject gate = Ground("mainGate", gateFrame.transform, 70, 78, 38, 39, High, High + 6, "Untagged");
-		gate.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
-		LiftableObject gateLift = gate.AddComponent<LiftableObject>();
-		gateLift.maxHeight = 10;
-		gateLift.prefabSmoke = smoke;
-		BuildingSounds(gate);
+		Liftable(gate, 10, smoke);
 		MainGateEngine gateEngine = gate.AddComponent<MainGateEngine>();
 		gateEngine.soundMainGate = Sound("soundMainGate", gate.transform, 4);
 		atTheGate.mainGateEngine = gateEngine;
@@ -280,10 +279,7 @@ public static class Scenes
 
 		// 8. the rescue: the cube in its pit, the buildings to bring down
 		GameObject cube = Ground("rescueCube", env, 101, 106, 70, 75, High - 3, High, "Untagged");
-		cube.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
-		LiftableObject cubeLift = cube.AddComponent<LiftableObject>();
-		cubeLift.maxHeight = 80;
-		cubeLift.prefabSmoke = smoke;
+		Liftable(cube, 80, smoke);
 		EventRescue rescue = Zone<EventRescue>("eventRescue", env, 102, 105, 71, 74, High, High + 3);
 		rescue.rescueCube = cube;
 
@@ -294,15 +290,9 @@ public static class Scenes
 			float x = 84 + 6 * i;
 			oldBuildings[i] = Ground("oldBuilding" + (i + 1), env, x, x + 4, 74, 78, High, High + 8, "Untagged");
 			GameObject building = Ground("building" + (i + 1), buildings.transform, x, x + 4, 74, 78, High + 8, High + 12, "Untagged");
-			Rigidbody rb = building.AddComponent<Rigidbody>();
-			rb.isKinematic = true;
-			rb.useGravity = false;
-			rb.constraints = RigidbodyConstraints.FreezeRotation;
-			LiftableObject lift = building.AddComponent<LiftableObject>();
-			lift.maxHeight = 4;
-			lift.prefabSmoke = smoke;
-			lift.enabled = false;
-			BuildingSounds(building);
+			Liftable(building, 4, smoke).enabled = false;
+			building.rigidbody.isKinematic = true;
+			building.rigidbody.useGravity = false;
 		}
 
 		rescue.fogEvent = fogTrigger;
@@ -419,11 +409,17 @@ public static class Scenes
 		player.soundRespawn = Sound("soundRespawn", t, 2);
 	}
 
-	static void BuildingSounds(GameObject building)
+	// A body that the violin lifts, with smoke and its hover and ground-hit sounds.
+	static LiftableObject Liftable(GameObject go, float maxHeight, GameObject smoke)
 	{
-		GameObject sounds = Local("soundBuildings", building.transform, Vector3.zero, Vector3.one);
+		go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
+		LiftableObject lift = go.AddComponent<LiftableObject>();
+		lift.maxHeight = maxHeight;
+		lift.prefabSmoke = smoke;
+		GameObject sounds = Local("soundBuildings", go.transform, Vector3.zero, Vector3.one);
 		Sound("Hover", sounds.transform, 4);
 		Sound("GroundHit", sounds.transform, 2);
+		return lift;
 	}
 
 	static GameObject Obj(string name, Transform parent, Vector3 position)

@@ -765,6 +765,10 @@ namespace UnityEngine
 				string level = pendingLevel;
 				pendingLevel = null;
 				Load(level);
+				// The old scene's GUI is gone; the new one shows from its first frame on.
+				ScreenOutput.overlays.Clear();
+				ScreenOutput.labels.Clear();
+				return;
 			}
 			ScreenOutput.EndFrame();
 		}
