@@ -14,32 +14,16 @@ using Xunit;
 
 public class SyrinexTests
 {
-	static GameObject speaker, dialogPrefab;
-
+	// The library example's scene: a camera looking at the speaker, and the dialog prefab (a 4 x 2
+	// window, text and option prefabs).
 	static SyrinexTests()
 	{
-		// A camera looking at the speaker, and the dialog prefab: a 4 x 2 window, text and option prefabs.
-		Host.RegisterScene("SyrinexTest", () => {
-			GameObject cam = new GameObject("Main Camera", typeof(Camera));
-			cam.tag = "MainCamera";
-			cam.transform.position = new Vector3(0, 2.5f, -10);
-			speaker = new GameObject("Speaker");
-			GameObject window = new GameObject("Window", typeof(MeshRenderer));
-			window.transform.localScale = new Vector3(4, 2, 0.17f);
-			GameObject text = new GameObject("Text", typeof(TextMesh));
-			GameObject option = new GameObject("Option", typeof(TextMesh));
-			dialogPrefab = new GameObject("DialogPrefab", typeof(DialogInterface));
-			DialogInterface ui = dialogPrefab.GetComponent<DialogInterface>();
-			ui.windowPrefab = window;
-			ui.textPrefab = text;
-			ui.optionPrefab = option;
-			foreach (GameObject prefab in new[] { window, text, option, dialogPrefab }) Host.MakePrefab(prefab);
-		});
+		ExampleScene.Register();
 	}
 
 	public SyrinexTests()
 	{
-		Play.Load("SyrinexTest");
+		Play.Load("SyrinexExample");
 		Threads.Init();
 	}
 
@@ -48,7 +32,7 @@ public class SyrinexTests
 	{
 		int main = Environment.CurrentManagedThreadId, ranOn = 0;
 		long ranAt = 0;
-		Timer.currentLevel = "SyrinexTest";
+		Timer.currentLevel = "SyrinexExample";
 		Stopwatch clock = Stopwatch.StartNew();
 		Timer.Wait(200, () => { ranOn = Environment.CurrentManagedThreadId; ranAt = clock.ElapsedMilliseconds; });
 		Assert.True(Play.Until(() => ranOn != 0, 1));
@@ -84,7 +68,7 @@ public class SyrinexTests
 	{
 		// Four-letter words: seven (34 characters) fit the 4 wide window less twice the 0.2 padding, eight would not.
 		const string say = "Play your song over this dark town till dawn when fogs fade back into cold seas";
-		Dialog dialog = new Dialog("Bubble", speaker, dialogPrefab, 2, DialogPos.Top);
+		Dialog dialog = new Dialog("Bubble", ExampleScene.speaker, ExampleScene.dialogPrefab, 2, DialogPos.Top);
 		dialog.Text(say);
 		Host.Step();
 		Transform bubble = dialog.GetDialogInterface().transform;

@@ -10,14 +10,16 @@ using Syrinex.Dialoger;
 using Syrinex.Network;
 using UnityEngine;
 
-static class Program
+/// <summary>
+/// The scene: a camera tagged MainCamera looking at the speaker, and the dialog prefab (a
+/// DialogInterface with its window, text and option prefabs).
+/// </summary>
+public static class ExampleScene
 {
-	static GameObject speaker, dialogPrefab;
+	public static GameObject speaker, dialogPrefab;
 
-	static void Main()
+	public static void Register()
 	{
-		// The scene: a camera tagged MainCamera looking at the speaker, and the dialog prefab
-		// (a DialogInterface with its window, text and option prefabs).
 		Host.RegisterScene("SyrinexExample", () => {
 			GameObject cam = new GameObject("Main Camera", typeof(Camera));
 			cam.tag = "MainCamera";
@@ -35,12 +37,20 @@ static class Program
 			ui.optionPrefab = option;
 			foreach (GameObject prefab in new[] { window, text, option, dialogPrefab }) Host.MakePrefab(prefab);
 		});
+	}
+}
+
+static class Program
+{
+	static void Main()
+	{
+		ExampleScene.Register();
 		Application.LoadLevel("SyrinexExample");
 		Host.Step();
 		Threads.Init();
 
 		// A bubble over the speaker: the long text is wrapped to the window width (4 less the padding).
-		Dialog dialog = new Dialog("Bubble", speaker, dialogPrefab, 2, DialogPos.Top);
+		Dialog dialog = new Dialog("Bubble", ExampleScene.speaker, ExampleScene.dialogPrefab, 2, DialogPos.Top);
 		dialog.Text("The fog came in from the sea and swallowed the street, and with it the sound of my violin.");
 		Host.Step();
 		Transform bubble = dialog.GetDialogInterface().transform;

@@ -66,6 +66,16 @@ namespace InControl
 			}
 		}
 
+		/// <summary>Unplugs a device that AttachDevice added; the keyboard becomes active again.</summary>
+		public static void DetachDevice( InputDevice device )
+		{
+			lock (gate)
+			{
+				devices.Remove( device );
+				activeDevice = devices[0];
+			}
+		}
+
 		static void SetUp()
 		{
 			if (devices != null)

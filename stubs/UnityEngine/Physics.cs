@@ -133,10 +133,6 @@ namespace UnityEngine
         internal override Vector3 LocalSize { get { return size; } }
     }
 
-    // The other kinds are unit boxes by the object's scale.
-    public class SphereCollider : Collider { }
-    public class CapsuleCollider : Collider { }
-    public class MeshCollider : Collider { }
 
     public struct RaycastHit
     {
