@@ -15,12 +15,9 @@ namespace UnityEngine
 	public class Object
 	{
 		internal bool destroyed;
-		static int nextId;
-		readonly int id = Interlocked.Increment(ref nextId);
 		string _name = string.Empty;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -34,7 +31,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return World.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)World.Clone(original, null, null); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t)
@@ -46,7 +42,8 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keep = true;
+			while (go != null && go.transform.parent != null) go = go.transform.parent.gameObject;
+			if (go != null) go.keep = true;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -62,8 +59,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -71,9 +66,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	public sealed class GameObject : Object
 	{
@@ -83,7 +75,6 @@ namespace UnityEngine
 		internal bool prefab;
 		string _tag = "Untagged";
 
-		public int layer;
 		public Transform transform { get; private set; }
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
 		public bool activeSelf { get { return activeSelfFlag; } }
@@ -103,8 +94,6 @@ namespace UnityEngine
 			World.Objects.Add(this);
 			foreach (Type t in components) AddComponent(t);
 		}
-
-		public bool CompareTag(string tag) { return _tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -132,7 +121,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -148,7 +136,7 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, includeInactive, found);
 		}
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null)
 		{
 			World.Message(this, methodName, value);
 		}
@@ -156,11 +144,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in World.Objects.ToArray()) if (go.name == name && go.activeInHierarchy) return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in World.Objects.ToArray()) if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
 
@@ -188,14 +171,12 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string tag) { return go.tag == tag; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
 
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Renderer renderer { get { return go.renderer; } }
@@ -253,7 +234,6 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)World.Call(this, methodName, value));
 		}
-		public void StopAllCoroutines() { World.coroutines.RemoveAll(c => c.owner == this); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -307,7 +287,6 @@ namespace UnityEngine
 			return Div(Quaternion.Inverse(_localRotation) * (q - _localPosition), localScale);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -322,10 +301,6 @@ namespace UnityEngine
 			else rotation = Quaternion.Euler(eulerAngles) * rotation;
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -340,9 +315,6 @@ namespace UnityEngine
 			rotation = rot;
 			localScale = parentT == null ? scale : Div(scale, parentT.lossyScale);
 		}
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform FindChild(string name) { return children.FirstOrDefault(c => c.name == name && !c.destroyed); }
 		public Transform Find(string path)
 		{
@@ -350,7 +322,6 @@ namespace UnityEngine
 			foreach (string part in path.Split('/')) { t = t.FindChild(part); if (t == null) return null; }
 			return t;
 		}
-		public bool IsChildOf(Transform other) { return this == other || (parentT != null && parentT.IsChildOf(other)); }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
@@ -358,7 +329,6 @@ namespace UnityEngine
 	{
 		internal static bool inFixedStep;
 		static float _deltaTime;
-		static readonly Stopwatch real = Stopwatch.StartNew();
 
 		public static float time;
 		public static float timeScale = 1;
@@ -366,7 +336,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime;
 		public static int frameCount;
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _deltaTime; } internal set { _deltaTime = value; } }
-		public static float realtimeSinceStartup { get { return (float)real.Elapsed.TotalSeconds; } }
 	}
 
 	public static class QualitySettings
@@ -374,17 +343,11 @@ namespace UnityEngine
 		public static int vSyncCount = 1;
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer }
-
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
 		public static bool isPlaying = true;
 		public static string loadedLevelName = string.Empty;
-		public static RuntimePlatform platform
-		{
-			get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
-		}
 
 		public static void LoadLevel(string name) { World.pendingLevel = name; }
 		public static void Quit() { Host.QuitRequested = true; }
@@ -654,7 +617,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> copies)
 		{
-			var dst = new GameObject(src.name) { tag = src.tag, layer = src.layer, activeSelfFlag = src.activeSelfFlag };
+			var dst = new GameObject(src.name) { tag = src.tag, activeSelfFlag = src.activeSelfFlag };
 			map[src] = dst;
 			map[src.transform] = dst.transform;
 			dst.transform.localPosition = src.transform.localPosition;

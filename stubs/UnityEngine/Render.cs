@@ -109,12 +109,6 @@ namespace UnityEngine
             Vector2 offset;
             return _offsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
         }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
     }
 
     public class Texture : Object
@@ -147,7 +141,6 @@ namespace UnityEngine
         LowerLeft, LowerCenter, LowerRight
     }
 
-    public enum TextAlignment { Left, Center, Right }
 
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
@@ -159,7 +152,6 @@ namespace UnityEngine
         public float characterSize = 1f;
         public int fontSize;
         public TextAnchor anchor = TextAnchor.UpperLeft;
-        public TextAlignment alignment = TextAlignment.Left;
         public Font font;
 
         // The text's lines; a trailing newline adds none, empty text has none.
@@ -242,8 +234,6 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- immediate-mode GUI
 
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-
     public class GUIStyle
     {
         public TextAnchor alignment = TextAnchor.UpperLeft;
@@ -270,11 +260,6 @@ namespace UnityEngine
         public static int depth;
         public static GUISkin skin = new GUISkin();
 
-        public static void Label(Rect position, string text)
-        {
-            Label(position, text, skin.GetStyle("Label"));
-        }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
             if (!string.IsNullOrEmpty(text) && color.a > 0)
@@ -282,16 +267,6 @@ namespace UnityEngine
         }
 
         public static void DrawTexture(Rect position, Texture image)
-        {
-            DrawTexture(position, image, ScaleMode.StretchToFill, true);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
-        {
-            DrawTexture(position, image, scaleMode, true);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
             bool fullScreen = position.x <= 0 && position.y <= 0
                 && position.x + position.width >= Screen.width && position.y + position.height >= Screen.height;
@@ -410,7 +385,6 @@ namespace UnityEngine
         public float minDistance = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
 
         bool _playing;
         float _startClock;   // audio clock when playback (re)started
@@ -483,7 +457,7 @@ namespace UnityEngine
             set { time = clip != null && clip.frequency > 0 ? value / (float)clip.frequency : 0f; }
         }
 
-        // Starts at the set time (or where Pause left it); a source already playing starts over.
+        // Starts at the set time (0 after Stop); a source already playing starts over.
         public void Play()
         {
             Refresh();
@@ -496,12 +470,6 @@ namespace UnityEngine
             _startTime = _playing ? 0 : _time;
             _startClock = AudioListener.Clock;
             _playing = true;
-        }
-
-        public void Pause()
-        {
-            _time = time;
-            _playing = false;
         }
 
         public void Stop()
@@ -536,10 +504,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
-        public void SetTrigger(string name) { _parameters[name] = true; }
     }
 
     public class ParticleSystem : Component
