@@ -81,17 +81,13 @@ public class CameraEngine : MonoBehaviour
             this._following = true;
         }
 
-        // Locked input (cut-scenes, the open menu) leaves only the manual turn.
-        if (!Logic.lockControls)
+        if (Syrinex.Input.GetButton("leftMouseButton") || Syrinex.Input.GetButton("rightMouseButton"))
         {
-            if (Syrinex.Input.GetButton("leftMouseButton") || Syrinex.Input.GetButton("rightMouseButton"))
-            {
-                this._yaw += Syrinex.Input.GetAxis("mouseX") * this.mouseSpeed;
-                this._pitch -= Syrinex.Input.GetAxis("mouseY") * this.mouseSpeed;
-            }
-            this._yaw += Syrinex.Input.GetAxis("rightHorizontal") * this.stickSpeed * Time.deltaTime;
-            this._pitch -= Syrinex.Input.GetAxis("rightVertical") * this.stickSpeed * Time.deltaTime;
+            this._yaw += Syrinex.Input.GetAxis("mouseX") * this.mouseSpeed;
+            this._pitch -= Syrinex.Input.GetAxis("mouseY") * this.mouseSpeed;
         }
+        this._yaw += Syrinex.Input.GetAxis("rightHorizontal") * this.stickSpeed * Time.deltaTime;
+        this._pitch -= Syrinex.Input.GetAxis("rightVertical") * this.stickSpeed * Time.deltaTime;
         this._yaw += this._manuelMouseX * this.mouseSpeed;
         this._pitch = Mathf.Clamp(this._pitch, this.minPitch, this.maxPitch);
 
