@@ -8,25 +8,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-public class GameTests : IDisposable
+public class GameTests : SceneTest
 {
-	public GameTests()
-	{
-		Scenes.Register();
-		// Static game state that a test before may have left.
-		Syrinex.Threads.KillAllThreads();
-		Logic.activePlayer = PlayerName.Player1;
-		Logic.playingViolin = false;
-		AudioListener.pause = false;
-		Syrinex.Input.lastInput = DateTime.Now;   // the level's idle reset counts from the last input
-	}
-
-	// Timer waits of this level would otherwise run in a later load of the same level.
-	public void Dispose()
-	{
-		Syrinex.Threads.KillAllThreads();
-	}
-
 	[Fact]
 	public void TitleFadesInSwingsSaysPleaseBringBackTheMusicAndLoadsTheLevel()
 	{
@@ -46,13 +29,7 @@ public class GameTests : IDisposable
 		}, 17));
 		Assert.InRange(swing, 44, 46);
 		Assert.False(intro.isPlaying);
-		int at = 0;
-		foreach (string word in new[] { "please", "bring", "back", "the", "music" })
-		{
-			int next = Play.Output.IndexOf("| " + word + " |", at);
-			Assert.True(next > at, word);
-			at = next;
-		}
+		InOrder("| please |", "| bring |", "| back |", "| the |", "| music |");
 		Assert.Contains("[screen] fade(0.0,0.0,0.0,1.0) | music |", Play.Output);
 
 		// Last, as Host.Run stops for good once the program is to quit.
@@ -223,17 +200,6 @@ public class GameTests : IDisposable
 		Assert.Contains("Reset to Menu....", Play.Output);
 	}
 
-	// The level without its opening (Player1's moveToStartPos off, as the inspector may set it),
-	// once Player1 stands on the ground.
-	static Player1 Level()
-	{
-		Play.Load("LevelDesign");
-		Player1 p1 = GameObject.Find("Player1").GetComponent<Player1>();
-		p1.moveToStartPos = false;
-		Assert.True(Play.Until(p1.IsPlayerOnGround, 1));
-		return p1;
-	}
-
 	// Frame by frame, not Host.Run (which stops once Application.Quit was called).
 	static void Hold(string key, int frames)
 	{
@@ -243,11 +209,6 @@ public class GameTests : IDisposable
 		Host.Step();
 	}
 
-	static void Press(string key)
-	{
-		Hold(key, 1);
-	}
-
 	static void Click(GameObject target)
 	{
 		Input.mousePosition = Camera.main.WorldToScreenPoint(target.collider.bounds.center);
@@ -255,13 +216,6 @@ public class GameTests : IDisposable
 		Host.Step();
 		Input.SetMouseButton(0, false);
 		Host.Step();
-	}
-
-	static void Scroll(float amount)
-	{
-		Input.SetAxis("Mouse ScrollWheel", amount);
-		Host.Step();
-		Input.SetAxis("Mouse ScrollWheel", 0);
 	}
 
 	static bool OnScreen(GameObject target)

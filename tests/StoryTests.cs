@@ -9,27 +9,8 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-public class StoryTests : IDisposable
+public class StoryTests : SceneTest
 {
-	public StoryTests()
-	{
-		Scenes.Register();
-		// Static game state that a test before may have left.
-		Syrinex.Threads.KillAllThreads();
-		Logic.activePlayer = PlayerName.Player1;
-		Logic.playingViolin = false;
-		AudioListener.pause = false;
-		Time.timeScale = 1;
-		Syrinex.Input.lastInput = DateTime.Now;   // the level's idle reset counts from the last input
-	}
-
-	// Timer waits of this level would otherwise run in a later load; a failed test may hold keys.
-	public void Dispose()
-	{
-		Syrinex.Threads.KillAllThreads();
-		foreach (string key in new[] { "w", "a", "s", "d", "left shift", "r" }) Input.SetKey(key, false);
-	}
-
 	// ------------------------------------------------------------------ job 5: the violin
 
 	[Fact]
@@ -325,17 +306,6 @@ public class StoryTests : IDisposable
 
 	// ------------------------------------------------------------------ helpers
 
-	// The level without its opening (Player1's moveToStartPos off, as the inspector may set it),
-	// once Player1 stands on the ground.
-	static Player1 Level()
-	{
-		Play.Load("LevelDesign");
-		Player1 p1 = GameObject.Find("Player1").GetComponent<Player1>();
-		p1.moveToStartPos = false;
-		Assert.True(Play.Until(p1.IsPlayerOnGround, 1));
-		return p1;
-	}
-
 	// The start's typed commands, comma-separated: hold KEY S, press KEY, down KEY, up KEY, wait S,
 	// scroll N; "x3" after a command repeats it (a press 0.3 s apart).
 	static void Route(string commands)
@@ -367,38 +337,11 @@ public class StoryTests : IDisposable
 		}
 	}
 
-	// The texts appear in this order in what was printed.
-	static void InOrder(params string[] texts)
-	{
-		int at = 0;
-		foreach (string text in texts)
-		{
-			int next = Play.Output.IndexOf(text, at, StringComparison.Ordinal);
-			Assert.True(next >= at, "not in order: " + text);
-			at = next;
-		}
-	}
-
 	// The arrow's turn away from pointing at the marker (it points with its back, as the code turns it).
 	static float Off(Transform arrow, GameObject marker)
 	{
 		Vector3 to = marker.transform.position - arrow.position;
 		return Mathf.DeltaAngle((float)(Math.Atan2(to.x, to.z) * 180 / Math.PI) + 180, arrow.eulerAngles.y);
-	}
-
-	static void Press(string key)
-	{
-		Input.SetKey(key, true);
-		Host.Step();
-		Input.SetKey(key, false);
-		Host.Step();
-	}
-
-	static void Scroll(float amount)
-	{
-		Input.SetAxis("Mouse ScrollWheel", amount);
-		Host.Step();
-		Input.SetAxis("Mouse ScrollWheel", 0);
 	}
 
 	static void Tap(GamepadStandIn pad, string control, float value)
