@@ -21,7 +21,8 @@ public class GameTests : SceneTest
 		bool introPlayed = intro.isPlaying;
 
 		Press("space");
-		Assert.Contains("[sound] soundStartMetronome", Play.Output);
+		Press("space");   // once it swings, another press starts nothing
+		Assert.Single(Regex.Matches(Play.Output, @"\[sound\] soundStartMetronome"));
 		float swing = 0;
 		Assert.True(Play.Until(() => {
 			swing = Math.Max(swing, Math.Abs(Mathf.DeltaAngle(0, pendel.eulerAngles.x)));
@@ -150,13 +151,15 @@ public class GameTests : SceneTest
 		Level();
 		Menu menu = GameObject.Find("Menu").GetComponent<Menu>();
 		GameObject controls = GameObject.Find("OptionControls");
+		menu.windowLerp = 0.5f;   // Menu's own default: window and overlay ease 1% a physics step
 		Press("escape");
 		Assert.Equal(MenuState.Open, menu.state);
 		Assert.True(Logic.lockControls);
 		Assert.False(OnScreen(controls));
-		Assert.True(Play.Until(() => OnScreen(controls), 3));   // the window slides in
+		Assert.True(Play.Until(() => OnScreen(controls), 5));   // the window slides in
 		Assert.True(menu.backgroundOverlay.activeInHierarchy);
 		Assert.Contains("menuOverlay", LastScreen());
+		Assert.True(Play.Until(() => Time.timeScale < 0.001f, 10));   // the overlay is in: the game pauses
 
 		Click(controls);
 		Assert.Contains("controlsKeyboard", LastScreen());
@@ -164,6 +167,12 @@ public class GameTests : SceneTest
 		Assert.True(AudioListener.pause);
 		Click(GameObject.Find("OptionMusic"));
 		Assert.False(AudioListener.pause);
+		Press("escape");
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Play.Until(() => menu.iconMenu.activeSelf && !menu.backgroundOverlay.activeSelf, 10));
+
+		Press("escape");
+		Assert.True(Play.Until(() => OnScreen(GameObject.Find("OptionExit")), 5));
 		Click(GameObject.Find("OptionExit"));
 		Assert.True(Play.UntilPrinted("[scene] Start", 1));
 	}

@@ -158,9 +158,15 @@ public class StoryTests : SceneTest
 		Press("e");
 		Assert.Contains("take: crate", Play.Output);
 		Assert.Same(p2.transform, crate.parent);
+		GameObject stone = new GameObject("stone");   // another dragable in reach, left behind
+		stone.tag = "dragable";
+		stone.transform.position = GameObject.Find("pickup").transform.position;
+		stone.transform.localScale = Vector3.one * 0.5f;
+		stone.AddComponent<BoxCollider>().isTrigger = true;
 		float z = crate.position.z;
-		Play.Hold("s", 0.3f);   // it goes where she goes
+		Play.Hold("s", 0.6f);   // it goes where she goes
 		Assert.True(crate.position.z > z + 0.5f);
+		Assert.Contains("left object", Play.Output);
 		Press("e");
 		Assert.Contains("release object", Play.Output);
 		Assert.Null(crate.parent);

@@ -100,6 +100,10 @@ public class SyrinexTests
 		Assert.Equal(new[] { "follow", "stay" }, ran);
 		Assert.Contains("Dialoger:Bubble: option 1 already exists", Play.Output);
 		Assert.Contains("Dialoger:Bubble: option 3 doens't exists", Play.Output);
+
+		// A bubble at no distance over a target at the origin stands at the origin.
+		Dialog origin = new Dialog("Origin", new GameObject("origin"), ExampleScene.dialogPrefab, 0, DialogPos.Top);
+		Assert.Equal(Vector3.zero, origin.GetDialogInterface().transform.position);
 	}
 
 	[Fact]

@@ -57,6 +57,7 @@ public class KeyboardAndMouseInput : UnityInputDeviceProfile
 			{
 				// KeyCodeAxis takes the negative key first: A gives -1 and D gives +1.
 				Handle = "Move X",
+				Target = InputControlType.LeftStickX,
 				Source = KeyCodeAxis( KeyCode.A, KeyCode.D )
 			},
 			new InputControlMapping
@@ -68,6 +69,7 @@ public class KeyboardAndMouseInput : UnityInputDeviceProfile
 			new InputControlMapping
 			{
 				Handle = "Move X Alternate",
+				Target = InputControlType.LeftStickX,
 				Source = KeyCodeAxis( KeyCode.LeftArrow, KeyCode.RightArrow )
 			},
 			new InputControlMapping

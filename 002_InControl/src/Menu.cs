@@ -110,9 +110,9 @@ public class Menu : MonoBehaviour {
 			_overlayAlpha = ConvertAlpha(0.5f);
 			SetBackgroundAlpha(_overlayAlpha);
 			
-			// ConvertAlpha rounds to three decimals, so this exact comparison can match. timeScale
-			// is set to a tiny positive value, not to zero.
-			if(GetBackgroundAlpha () == 0.494f) {
+			// Once the overlay is nearly in, time is slowed. timeScale is set to a tiny positive
+			// value, not to zero.
+			if(GetBackgroundAlpha () >= 0.494f) {
 				Time.timeScale = 0.000001f;
 			}
 
@@ -332,14 +332,15 @@ public class Menu : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Moves the current alpha toward the target, clamps it to 0..1 and rounds it to three
-	/// decimals. Example: current 0.2, target 0.5, factor 0.01 gives 0.203.
+	/// Moves the current alpha toward the target, clamps it to 0..1 and rounds it to four
+	/// decimals, fine enough for a 1% step to reach 0.494 and 0.006. Example: current 0.2, target
+	/// 0.5, factor 0.01 gives 0.203.
 	/// </summary>
 	public float ConvertAlpha(float targetAlpha) {
 		
 		_overlayAlpha = Mathf.Lerp(GetBackgroundAlpha (), targetAlpha, windowLerp * Time.fixedDeltaTime);
 		_overlayAlpha = Mathf.Clamp(_overlayAlpha, 0, 1);
-		_overlayAlpha = (float)System.Math.Round (_overlayAlpha, 3);
+		_overlayAlpha = (float)System.Math.Round (_overlayAlpha, 4);
 		
 		return _overlayAlpha;	
 	}

@@ -79,8 +79,10 @@ public class PickupEngine : MonoBehaviour {
 		if(collider.gameObject.tag == "dragable") {
 			dragableObjects.Remove(collider.gameObject.name);
 		
-			// Clears the carried reference, so the next "take" picks up instead of releasing.
-			pickedObject = string.Empty;
+			// Clears the carried reference only when the carried object itself left, so the next
+			// "take" picks up instead of releasing.
+			if(collider.gameObject.name == pickedObject)
+				pickedObject = string.Empty;
 			Debug.Log("left object");
 		}
 	}

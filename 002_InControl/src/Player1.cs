@@ -118,14 +118,15 @@ public class Player1 : PlayerAbstract {
 	public void Talk(bool reverse = false, float enterTime = 1) {
 		if(!dialogTalk.isPlaying) {
 			
-			// Reverse playback starts at the last sample with a negative pitch.
+			// Reverse playback starts at the last sample with a negative pitch; forward playback
+			// gets its pitch back and starts at enterTime, in seconds.
 			if(reverse) {
 				dialogTalk.timeSamples = dialogTalk.clip.samples-1;
 				dialogTalk.pitch = -1.05f;
+			} else {
+				dialogTalk.pitch = 1f;
+				dialogTalk.time = enterTime;
 			}
-			
-			// enterTime is in seconds.
-			dialogTalk.time = enterTime;
 			dialogTalk.Play();
 		}
 	}

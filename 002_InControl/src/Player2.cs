@@ -7,6 +7,7 @@ public class Player2 : PlayerAbstract {
 	public bool startEndPosition;
 
 	private bool walkAway;
+	private bool defenseKey;
 
 	void Start () {
 	
@@ -33,10 +34,13 @@ public class Player2 : PlayerAbstract {
 	
 		if(Input.GetKey("r")) {
 			playerAnimation.SetBool("Defense", true);
+			defenseKey = true;
 		}
 		
-		if(Input.GetKeyUp("r")) {
+		// The release is seen here even when it fell on a frame without a physics step.
+		if(defenseKey && !Input.GetKey("r")) {
 			playerAnimation.SetBool("Defense", false);
+			defenseKey = false;
 		}
 		
 		if(walkAway) {

@@ -32,9 +32,8 @@ public class StartMetronome : MonoBehaviour{
                 Application.Quit();
             }
         }
-        // Pad input is not guarded, so a second press calls StartMetronom again and adds another
-        // rotation.
-        if (InputManager.ActiveDevice.Action1.WasPressed || InputManager.ActiveDevice.MenuWasPressed) {
+        // Like the click, pad input starts the metronome only while the click collider is on.
+        if (clickCollider.enabled && (InputManager.ActiveDevice.Action1.WasPressed || InputManager.ActiveDevice.MenuWasPressed)) {
             StartMetronom();
         }
 

@@ -103,8 +103,8 @@ public static class WallDetectionEngine {
 		if(groundObjects.Contains(_groundTagLeft) ||
 			groundObjects.Contains(_groundTagRight)) {
 			
-			// Stores the left tag even when only the right ray found ground.
-			actualGroundTag = _groundTagLeft;
+			// Stores the tag of a ray that found ground, the left one first.
+			actualGroundTag = groundObjects.Contains(_groundTagLeft) ? _groundTagLeft : _groundTagRight;
 			return true;
 		}
 		

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Syrinex {
 	public class Timer
 	{
-		public static string currentLevel;
+		public static volatile string currentLevel;
 
 		public static Dictionary<string, int> doActions = new Dictionary<string, int>();
 
@@ -15,10 +15,10 @@ namespace Syrinex {
 
 		public static void Wait (int delay, System.Action action)
 		{
-			// The level is captured when the worker starts; the action runs on the main thread
+			// The level is captured when Wait is called; the action runs on the main thread
 			// only if the level is unchanged after the delay.
+			string realLevel = currentLevel;
 			Threads.RunAsync(() => {
-				string realLevel = currentLevel;
 				System.Threading.Thread.Sleep(delay);
 				
 				if(realLevel == currentLevel)

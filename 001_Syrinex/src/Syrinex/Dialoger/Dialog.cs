@@ -73,7 +73,7 @@ namespace Syrinex.Dialoger {
 			if(relativePos == Vector3.zero)
 			{
 				SetDialogPos(DialogPos.Top);
-				return GetDialogPos();
+				return relativePos;
 			}
 			return relativePos;
 		}

@@ -158,7 +158,7 @@ namespace Syrinex.Dialoger
 			dialogText.setOverFlow(overFlow);
 			dialogText.updateText(text);
 
-			textObj.transform.rotation = new Quaternion(0,0,0,0);
+			textObj.transform.rotation = Quaternion.identity;
 		}
 
 		public float createOptions(){
@@ -200,7 +200,7 @@ namespace Syrinex.Dialoger
 				optionText.setOverFlow(overFlow);
 				optionText.updateText(text);
 				
-				optionObj.transform.localRotation = new Quaternion(0,0,0,0);
+				optionObj.transform.localRotation = Quaternion.identity;
 				
 				// Running offset: each option adds its own height plus the spacing. With heights
 				// 0.3 and spacing 0.05, the third option starts 0.7 below the first. The return

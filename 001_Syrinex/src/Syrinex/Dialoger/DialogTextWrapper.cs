@@ -84,7 +84,9 @@ namespace Syrinex.Dialoger
 						}
 					}
 					else{
-						lines.Add(nextLine);
+						if(nextLine!=string.Empty){
+							lines.Add(nextLine);
+						}
 						nextLine = word;
 					}
 					// The last word flushes the pending line. Empty text yields no lines.
