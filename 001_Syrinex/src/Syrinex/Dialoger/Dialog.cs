@@ -73,7 +73,6 @@ namespace Syrinex.Dialoger {
 			if(relativePos == Vector3.zero)
 			{
 				SetDialogPos(DialogPos.Top);
-				return relativePos;
 			}
 			return relativePos;
 		}
