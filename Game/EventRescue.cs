@@ -84,7 +84,7 @@ public override void EventTriggered()
 				// Clears the manual orbit set every frame above, so the camera stops circling.
 				_cameraEngine.SetManuelMouseX(0);
 
-				Logic.GetDialogHandler().SetDialogYDisastance((PlayerName.Player1),2.9f);
+				Logic.GetDialogHandler().SetDialogYDisastance(PlayerName.Player1,2.9f);
 
 				Logic.GetDialogOfPlayer(PlayerName.Player1).SetVisible(true);
 				Logic.GetDialogOfPlayer(PlayerName.Player1).Text ("oh violin, it seems we’re doomed!");
@@ -163,7 +163,7 @@ private void FixedUpdate()
 			{
 				Syrinex.Timer.DoOnce("EventRescueWOW", ()=>
 					{
-						Logic.GetDialogHandler().SetDialogYDisastance((PlayerName.Player1),3.5f);
+						Logic.GetDialogHandler().SetDialogYDisastance(PlayerName.Player1,3.5f);
 
 						Logic.GetDialogOfPlayer(PlayerName.Player1).Text ("WE ARE FLYING!");
 					});

@@ -33,7 +33,7 @@ public class InstructionPanel : MonoBehaviour
 
         this.renderer.enabled = true;
 
-        Texture2D mat = null;
+        Texture2D texture = null;
 
         // The fog instruction uses the same texture for both input types.
         if (Logic.IsControllerAttached())
@@ -42,19 +42,19 @@ public class InstructionPanel : MonoBehaviour
             switch (type)
             {
                 case InstructionType.Walk:
-                    mat = this.instructionWalkGamepad;
+                    texture = this.instructionWalkGamepad;
                     break;
                 case InstructionType.Play:
-                    mat = this.instructionPlayGamepad; ;
+                    texture = this.instructionPlayGamepad;
                     break;
                 case InstructionType.Fog:
-                    mat = this.instructionFog; ;
+                    texture = this.instructionFog;
                     break;
                 case InstructionType.Scroll:
-                    mat = this.instructionScrollGamepad;
+                    texture = this.instructionScrollGamepad;
                     break;
                 case InstructionType.Camera:
-                    mat = this.instructionCameraGamepad; ;
+                    texture = this.instructionCameraGamepad;
                     break;
             }
         }
@@ -63,26 +63,26 @@ public class InstructionPanel : MonoBehaviour
             switch (type)
             {
                 case InstructionType.Walk:
-                    mat = this.instructionWalk;
+                    texture = this.instructionWalk;
                     break;
                 case InstructionType.Play:
-                    mat = this.instructionPlay; ;
+                    texture = this.instructionPlay;
                     break;
                 case InstructionType.Fog:
-                    mat = this.instructionFog; ;
+                    texture = this.instructionFog;
                     break;
                 case InstructionType.Scroll:
-                    mat = this.instructionScroll;
+                    texture = this.instructionScroll;
                     break;
                 case InstructionType.Camera:
-                    mat = this.instructionCamera; ;
+                    texture = this.instructionCamera;
                     break;
             } 
         }
 
         // Accessing material makes a per-renderer material instance, so the texture change does
         // not affect other objects sharing it.
-        this.renderer.material.mainTexture = mat;
+        this.renderer.material.mainTexture = texture;
 
         
     }

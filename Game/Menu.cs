@@ -64,7 +64,7 @@ public class Menu : MonoBehaviour {
 		
 			// Both ratios are rounded to one decimal before comparing. A 1920x1200 screen (1.6)
 			// uses the 16:10 positions, while 1920x1080 (1.8) keeps the defaults.
-			if(System.Math.Round (1.6f, 1) == System.Math.Round((float)Screen.width / (float)Screen.height, 1)) {
+			if(System.Math.Round (1.6f, 1) == System.Math.Round((float)Screen.width / Screen.height, 1)) {
 				positionClosedValue = positionClosed16_10;
 			}
 		
@@ -93,7 +93,7 @@ public class Menu : MonoBehaviour {
 			
 			Vector3 positionOpenValue = positionOpen;
 			
-			if(System.Math.Round (1.6f, 1) == System.Math.Round((float)Screen.width / (float)Screen.height, 1)) {
+			if(System.Math.Round (1.6f, 1) == System.Math.Round((float)Screen.width / Screen.height, 1)) {
 				positionOpenValue = positionOpen16_10;
 			}
 			
@@ -151,7 +151,7 @@ public class Menu : MonoBehaviour {
 				});
 			}
 
-			if(InputManager.ActiveDevice.LeftStickY > -0f && !_controlCooldown) {
+			if(InputManager.ActiveDevice.LeftStickY > 0f && !_controlCooldown) {
 
 				if(activeElement == MenuElements.Exit) {
 					activeElement = MenuElements.Music;

@@ -269,14 +269,14 @@ public class PlayerAbstract : MonoBehaviour {
     /// </summary>
     private void CtrlWalkLeft(float division = 1) {
         rigidbody.angularDrag = 30;
-        rigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ; ;
+        rigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
         // Both turn directions use speed_left; only the sign differs.
         rigidbody.AddRelativeTorque(-Vector3.up * (speed_left / division) * 1);
         walkLeft = false; 
     }
     private void CtrlWalkRight(float division = 1) {
         rigidbody.angularDrag = 30;
-        rigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ; ;
+        rigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
         rigidbody.AddRelativeTorque(Vector3.up * (speed_left / division) * 1);
         walkRight = false;
     }

@@ -234,9 +234,8 @@ namespace Syrinex.Dialoger {
 		{
 			// Height is content + 0.05 + twice the padding, e.g. 1.0 content, 0.1 padding gives
 			// 1.25.
-			float x = dialogInterface.GetTotalContentHeight() + 0.05f + 2 * dialogInterface.padding;
 			Vector3 sz = dialogWindow.transform.localScale;
-			sz.y = x; 
+			sz.y = dialogInterface.GetTotalContentHeight() + 0.05f + 2 * dialogInterface.padding;
 			dialogWindow.transform.localScale = sz;
 		}
 		

@@ -185,7 +185,7 @@ namespace Syrinex.Dialoger
 					optionObj.AddComponent<Rigidbody>();
 					optionObj.rigidbody.useGravity = false;
 					optionObj.rigidbody.isKinematic = true;
-					BoxCollider collider = optionObj.AddComponent<BoxCollider>() as BoxCollider;
+					BoxCollider collider = optionObj.AddComponent<BoxCollider>();
 					collider.isTrigger = true;
 				} else {
 					optionObj = transform.FindChild("DialogOption"+key).gameObject;
