@@ -1,4 +1,4 @@
-// Jobs 1-4 and 9-11: the game through the start's scenes ("Start", "LevelDesign"), driven by the
+// The game through the start's scenes ("Start", "LevelDesign"), driven by the
 // keyboard and mouse as a player would.
 using System;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
-// Jobs 5-8 and 12, the gamepad path of job 9 and two mended slips (issue 7): the level of the start
-// ("LevelDesign"), driven by the keyboard, the mouse wheel and a stand-in gamepad as a player would.
+// The level of the start ("LevelDesign"), driven by the keyboard, the mouse wheel and a stand-in
+// gamepad as a player would.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ using Xunit;
 
 public class StoryTests : SceneTest
 {
-	// ------------------------------------------------------------------ job 5: the violin
+	// ------------------------------------------------------------------ the violin
 
 	[Fact]
 	public void ViolinPlaysDrainsEnergyResizesTheRadiusAndLiftsABarrelThatFallsOnRelease()
@@ -50,7 +50,7 @@ public class StoryTests : SceneTest
 		Assert.True(barrel.GetComponentInChildren<ParticleSystem>().isPlaying);   // a hit above 14
 	}
 
-	// ------------------------------------------------------------------ job 6: the story
+	// ------------------------------------------------------------------ the story
 
 	[Fact]
 	public void TheRouteTellsTheStoryFromTheViolinToTheEnd()
@@ -116,7 +116,7 @@ public class StoryTests : SceneTest
 		Assert.Equal(100, p1.health);
 	}
 
-	// ------------------------------------------------------------------ job 7: the arrow
+	// ------------------------------------------------------------------ the arrow
 
 	[Fact]
 	public void ArrowTurnsTowardTheNextMarkerTwoSecondsAfterItIsLit()
@@ -138,7 +138,7 @@ public class StoryTests : SceneTest
 		Assert.InRange(lit.Elapsed.TotalSeconds, 1.9, 2.3);
 	}
 
-	// ------------------------------------------------------------------ job 8: two players
+	// ------------------------------------------------------------------ two players
 
 	[Fact]
 	public void KeyOneSwitchesToPlayer2WhichTakesAndDropsTheCrateAndHoldsTheDefence()
@@ -183,7 +183,7 @@ public class StoryTests : SceneTest
 		Assert.False(animator.GetBool("Defense"));
 	}
 
-	// ------------------------------------------------------------------ job 9: the menu by gamepad
+	// ------------------------------------------------------------------ the menu by gamepad
 
 	[Fact]
 	public void GamepadOpensTheMenuMovesTheSelectionPausesTheMusicAndExits()
@@ -221,7 +221,7 @@ public class StoryTests : SceneTest
 		}
 	}
 
-	// ------------------------------------------------------------------ job 12: ambience
+	// ------------------------------------------------------------------ ambience
 
 	[Fact]
 	public void MetronomeTicksAndShakesTheCameraTheWindChangesPitchAndTheNoiseMoves()
@@ -253,7 +253,7 @@ public class StoryTests : SceneTest
 		Assert.False(shake.enabled);
 	}
 
-	// ------------------------------------------------------------------ mended slips (issue 7)
+	// ------------------------------------------------------------------ the level end and landing sounds
 
 	[Fact]
 	public void AtTheLevelEndPlayer2TurnsAndWalksAwayFromWhereItStood()

@@ -1,4 +1,4 @@
-// Jobs 13-15: the Syrinex library on the stand-in (Dialog bubbles, Timer, SocketRead).
+// The Syrinex library on the stand-in (Dialog bubbles, Timer, SocketRead).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
