@@ -1,5 +1,5 @@
-// The game through the start's scenes ("Start", "LevelDesign"), driven by the
-// keyboard and mouse as a player would.
+// The game through the start's scenes ("Start", "LevelDesign"), driven by the keyboard and mouse
+// as a player would.
 using System;
 using System.Diagnostics;
 using System.IO;
